@@ -169,11 +169,13 @@ public class FormEnquiryTests : IDisposable
 	public void DeleteAsksAndYesMarksTheRecordDeleted()
 	{
 		Open(false, true);
+		Enter("textBoxBarcode", Milk);
 		Assert.Contains("Delete barcode", Key("FormEnquiry_KeyDown", Keys.F5, DialogResult.No));
 		Assert.Equal(Milk, Shown("labelBarcode"));
 		Key("FormEnquiry_KeyDown", Keys.F5, DialogResult.Yes);
-		Assert.Equal("DELETED", Shown("labelBarcode"));
-		Assert.Equal("DELETED      0.000", StoredRecord(3).Substring(43, 18));
+		Assert.Equal("", Shown("labelBarcode") + Shown("labelDescription") + Shown("labelPrice"));
+		Assert.False(Visible("btnNext"));
+		Assert.Equal("DELETED      0.000", StoredRecord(0).Substring(43, 18));
 	}
 
 	[Fact]

@@ -41,6 +41,9 @@ public class KBDStatusLabelTests
 		Status.BlueModeOff();
 		Helpers.PumpUntil(() => Status.Text != " Fun");
 		Assert.Equal(" Fun", Status.Text);
+		Status.Start();
+		Status.Dispose();
+		Assert.False(Ticker.Enabled);
 	}
 
 	[Fact]

@@ -56,6 +56,36 @@ public class SendTests : IDisposable
 	}
 
 	[Fact]
+	public void YesAfterAFailedConnectConnectsAgainOnceThePCListens()
+	{
+		TcpListener PC = new TcpListener(IPAddress.Loopback, 51237);
+		Thread Echo = new Thread(() =>
+		{
+			using (Socket Terminal = PC.AcceptSocket())
+			{
+				byte[] Line = new byte[1024];
+				Terminal.Send(Line, Terminal.Receive(Line), SocketFlags.None);
+			}
+		});
+		System.Windows.Forms.Timer StartPC = new System.Windows.Forms.Timer();
+		StartPC.Interval = 10;
+		StartPC.Tick += delegate { StartPC.Stop(); PC.Start(); Echo.Start(); };
+		StartPC.Start();
+		TCPMessage Message = new TCPMessage();
+		try
+		{
+			Assert.StartsWith("Failed to connect to host ", Helpers.Answer(DialogResult.Yes, () => Assert.True(Message.ConnectToHost())));
+			Assert.True(Message.SendMessage("9300601123456"));
+		}
+		finally
+		{
+			StartPC.Dispose();
+			PC.Stop();
+			Echo.Join();
+		}
+	}
+
+	[Fact]
 	public void EchoThatDiffersIsNotTakenAsTheAcknowledgement()
 	{
 		TcpListener PC = new TcpListener(IPAddress.Loopback, 51237);

@@ -59,22 +59,23 @@ using System.Windows.Forms;
 				return(false);
 			try
 			{
-				// A closed socket cannot be reused, so a new one is created on every connect
-				// attempt.
+				// A closed socket cannot be reused, so the old one is closed and a new one is
+				// created on every connect attempt.
+				SockClient.Close();
 				SockClient = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 				SockClient.Connect(remoteEndPoint);
 			}
 			catch(SocketException se)
 			{
 				SockClient.Close();
-				// Answering Yes does not retry here; it falls through to the Connected check,
-				// which asks again.
+				// Answering Yes tries the connect again.
 				if(MessageBox.Show("Failed to connect to host "+se.Message, "Error", 
 					MessageBoxButtons.YesNo, MessageBoxIcon.Question, 
 					MessageBoxDefaultButton.Button1) == DialogResult.No)
 				{
 					return(false);
 				}
+				return(ConnectToHost());
 			}
 
 
@@ -87,9 +88,8 @@ using System.Windows.Forms;
 				{
 					return(false);
 				}
+				return(ConnectToHost());
 			}
-			// Also reached when the connect failed and the user answered Yes, so true does not
-			// prove the socket is connected.
 			return(true);
 		}
 

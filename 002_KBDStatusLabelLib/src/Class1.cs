@@ -90,8 +90,10 @@ namespace KBDStatusLabelLib
 		/// </summary>
 		private void InitializeComponent()
 		{
-            this.timerKbdStatus = new System.Windows.Forms.Timer();
+            this.components = new System.ComponentModel.Container();
+            this.timerKbdStatus = new System.Windows.Forms.Timer(this.components);
             this.device1 = new datalogic.device.Device();
+            this.components.Add(this.device1);
             this.SuspendLayout();
             // 
             // timerKbdStatus

@@ -52,9 +52,9 @@ namespace JustScanCE
             if (MessageBox.Show("Delete barcode " + this.EnqUserFile.CurrUserRec.Barcode + " ?", "Question", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
             {
                 this.EnqUserFile.DeleteRecord();
-                // After a delete, the form redraws from whatever UserFile now holds as the current
-                // record.
-                this.DoFormState(FormStates.ItemFoundAskBarcode);
+                // After a delete, the form clears and waits for the next barcode, so no detail of
+                // the deleted record and no Next or Previous state is left on screen.
+                this.DoFormState(FormStates.ClearAll);
             }
         }
 
