@@ -65,9 +65,7 @@ namespace JustScanCE
             // thread.
             if (this.InvokeRequired)
             {
-                UpdateDelegate method = new UpdateDelegate(this.DoUpdate);
-                object[] objArray1 = new object[] { TheBarcode, TheSymbology };
-                base.Invoke(method, objArray1);
+                base.Invoke(new UpdateDelegate(this.DoUpdate), new object[] { TheBarcode, TheSymbology });
             }
             else
             {
@@ -190,7 +188,7 @@ namespace JustScanCE
             this.labelDateTime.Text = this.EnqUserFile.CurrUserRec.DateTimeStr;
             // CurrRecordNb counts from zero, so it is shown one-based. For example, index 4 of 10
             // records displays as "5/10".
-            this.labelRecCount.Text = string.Format("{0:d}/{1:d}", this.EnqUserFile.CurrRecordNb + 1L, this.EnqUserFile.RecordCount);
+            this.labelRecCount.Text = string.Format("{0:d}/{1:d}", this.EnqUserFile.CurrRecordNb + 1, this.EnqUserFile.RecordCount);
             if (this.FUsePLUFile)
             {
                 this.labelDescription.Text = this.EnqPLUFile.GetDescString();
@@ -300,10 +298,9 @@ namespace JustScanCE
 
         private void GetUserDataAndDisplay(string CurrBarcode)
         {
-            bool FUsePLUFile = this.FUsePLUFile;
             // This is the same placeholder handling as LookupBarcode. Here the barcode comes
             // straight from the current user record and is not manipulated.
-            if (FUsePLUFile && !this.EnqPLUFile.BinSearchForBarcode(CurrBarcode))
+            if (this.FUsePLUFile && !this.EnqPLUFile.BinSearchForBarcode(CurrBarcode))
             {
                 this.EnqPLUFile.InitCurrPLURec();
                 this.EnqPLUFile.CurrPLURec.Barcode = CurrBarcode;
